@@ -7,7 +7,6 @@ using Microsoft.Phone.Controls;
 using PRIVATO.Connoisseur;
 using Connoisseur;
 using PRIVATO.Connoisseur.ViewModels;
-using PRIVATO.Connoisseur.Converter;
 using PRIVATO.Connoisseur.Data;
 using System.Windows.Navigation;
 

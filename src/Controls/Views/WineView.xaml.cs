@@ -5,7 +5,6 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using PRIVATO.Connoisseur.Controls.Dialogs;
 using System.Windows.Controls.Primitives;
 using Connoisseur;
 
