@@ -7,6 +7,14 @@ namespace Connoisseur.Tests
     /// </summary>
     public class JobTests
     {
+        private const string Talisker = "<ReviewItem><Name>Talisker</Name><Category>Islands</Category><InStock>1</InStock><WhiskyExtension><Age>10</Age></WhiskyExtension>"
+            + "<Reviews><Review><Rating>3</Rating></Review><Review><Rating>4</Rating></Review></Reviews></ReviewItem>";
+
+        private static string Items(params string[] items)
+        {
+            return "<ArrayOfReviewItem>" + string.Concat(items) + "</ArrayOfReviewItem>";
+        }
+
         [Fact]
         public void J1_StartShowsTheTabsAndHidesAHiddenOne()
         {
@@ -21,6 +29,104 @@ namespace Connoisseur.Tests
                 screen = phone.Run();
                 Assert.DoesNotContain("\"Beer\"", screen);
                 Assert.Contains("\"Wine\"", screen);
+            }
+        }
+    
+        [Fact]
+        public void J2_BrowseACollection()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Write("Whisky.xml", Items(Talisker, "<ReviewItem><Name>Ardbeg</Name><WhiskyExtension><Age>12</Age></WhiskyExtension></ReviewItem>"));
+                phone.Write("AppConfig.xml", "<Settings><ItemSettings><ItemSetting><ItemName>Whisky</ItemName><SubCategoryBinding>WhiskyExtension.Age</SubCategoryBinding></ItemSetting></ItemSettings></Settings>");
+
+                string screen = Phone.LastScreen(phone.Run("tap Whisky"));
+                Assert.Contains("PageTitle  TextBlock  \"Whisky\"", screen);
+                Assert.True(screen.IndexOf("listbox[0].btItemName  TextBlock  \"Ardbeg\"") > 0);
+                Assert.Contains("listbox[1].btItemName  TextBlock  \"Talisker\"", screen);
+                Assert.Contains("listbox[1].btCategory  TextBlock  \"Islands\"", screen);
+                Assert.Contains("listbox[1].btSubCategory  TextBlock  \"10\"", screen);
+                Assert.Contains("listbox[1].btInStock  TextBlock  \"1\"", screen);
+                Assert.Contains("listbox[1].ratingControl.star4  Image  lit", screen);
+                Assert.Contains("listbox[1].ratingControl.star5  Image  dim", screen);
+                Assert.DoesNotContain("no items yet", screen);
+
+                Assert.Contains("no items yet", Phone.LastScreen(phone.Run("tap Beer")));
+            }
+        }
+
+        [Fact]
+        public void J3_AddAnItem()
+        {
+            using (var phone = new Phone { AllowErrors = true })
+            {
+                string output = phone.Run(
+                    "tap Whisky", "press add", "type itemView.Name Lagavulin", "type itemView.InStock 3a",
+                    "swipe pcCollection Addon", "type Whisky.Age 16y", "type Whisky.Vol 43.x0", "press save", "back",
+                    "press add", "type itemView.Name Ghost", "press cancel", "back",
+                    "tap Beer", "press add", "type itemView.Name Pils", "swipe pcCollection Addon", "type Beer.Vol 4.8", "tap Beer.TopVermentde", "press save", "back", "back",
+                    "tap Other", "press add", "swipe pcCollection Addon");
+                Assert.Contains("listbox[0].btItemName  TextBlock  \"Lagavulin\"", output);
+                string whisky = phone.File("Whisky.xml");
+                Assert.Contains("<Name>Lagavulin</Name>", whisky);
+                Assert.Contains("<InStock>3</InStock>", whisky);
+                Assert.Contains("<Age>16</Age>", whisky);
+                Assert.Contains("<Vol>43.0</Vol>", whisky);
+                Assert.DoesNotContain("Ghost", whisky);
+                Assert.Contains("<Vol>4.8</Vol>", phone.File("Beer.xml"));
+                Assert.Contains("<TopFermented>true</TopFermented>", phone.File("Beer.xml"));
+                Assert.EndsWith("[error] No pivot item Addon", output.Substring(0, output.LastIndexOf("== ")).Trim());
+            }
+        }
+
+        [Fact]
+        public void J4_ViewAndEditAnItem()
+        {
+            using (var phone = new Phone { AllowErrors = true })
+            {
+                phone.Write("Whisky.xml", Items(Talisker));
+                string output = phone.Run("tap Whisky", "tap listbox[0]", "type itemView.Name Lagavulin");
+                Assert.Contains("itemView.Name  TextBox  \"Talisker\" read-only", output);
+                Assert.Contains("[error] Name is read-only", output);
+
+                string screen = Phone.LastScreen(phone.Run("tap Whisky", "tap listbox[0]", "press edit", "type itemView.Name Talisker 18", "key itemView.Name enter", "press save"));
+                Assert.Contains("itemView.Name  TextBox  \"Talisker 18\" read-only", screen);
+                Assert.Contains("<Name>Talisker 18</Name>", phone.File("Whisky.xml"));
+                Assert.Contains("<Review>", phone.File("Whisky.xml"));
+
+                screen = Phone.LastScreen(phone.Run("tap Whisky", "tap listbox[0]", "press edit", "type itemView.Note n", "key itemView.Name enter"));
+                Assert.Contains("itemView.Origin  TextBox  \"\" (focused)", screen);
+                Assert.Contains("[app bar] edit (disabled); save; cancel;", screen);
+                Assert.Contains("[app bar] edit; save (disabled); cancel (disabled);", Phone.LastScreen(phone.Run("tap Whisky", "tap listbox[0]", "press edit", "press cancel")));
+            }
+        }
+
+        [Fact]
+        public void J5_DeleteAnItem()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Write("Whisky.xml", Items(Talisker));
+                string output = phone.Run("tap Whisky", "tap listbox[0]", "press delete item", "cancel", "press delete item", "ok");
+                Assert.Contains("[message] Delete item?: Talisker\n< cancel\n== EditPage", output);
+                Assert.Contains("== CollectionPage", Phone.LastScreen(output));
+                Assert.DoesNotContain("Talisker", Phone.LastScreen(output));
+                Assert.DoesNotContain("Talisker", phone.File("Whisky.xml"));
+            }
+        }
+
+        [Fact]
+        public void J6_ConsumeOne()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Write("Whisky.xml", Items(Talisker));
+                string screen = Phone.LastScreen(phone.Run("tap Whisky", "tap listbox[0]", "press consume one"));
+                Assert.Contains("itemView.InStock  TextBox  \"0\" read-only", screen);
+                Assert.Contains("<InStock>0</InStock>", phone.File("Whisky.xml"));
+
+                phone.Run("tap Whisky", "tap listbox[0]", "press consume one");
+                Assert.Contains("<InStock>0</InStock>", phone.File("Whisky.xml"));
             }
         }
     }

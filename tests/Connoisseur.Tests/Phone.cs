@@ -24,6 +24,11 @@ namespace Connoisseur.Tests
         }
 
         /// <summary>
+        /// False: an error line of the host fails the run.
+        /// </summary>
+        public bool AllowErrors { get; set; }
+
+        /// <summary>
         /// Starts the app, runs the commands and returns what the host printed.
         /// </summary>
         public string Run(params string[] commands)
@@ -42,7 +47,7 @@ namespace Connoisseur.Tests
                 host.StandardInput.Close();
                 string output = host.StandardOutput.ReadToEnd();
                 host.WaitForExit();
-                if (host.ExitCode != 0 || error.Result.Length > 0)
+                if (host.ExitCode != 0 || error.Result.Length > 0 || (!this.AllowErrors && output.Contains("[error]")))
                     throw new Exception("The host failed: " + error.Result + output);
                 return output;
             }
@@ -66,10 +71,12 @@ namespace Connoisseur.Tests
         }
 
         /// <summary>
-        /// Writes a file into the app's storage, which a first run has made.
+        /// Writes a file into the app's storage (a first run makes the storage).
         /// </summary>
         public void Write(string name, string content)
         {
+            if (!Directory.Exists(this.data))
+                this.Run();
             string root = Directory.GetDirectories(this.data, "AppFiles", SearchOption.AllDirectories).Single();
             System.IO.File.WriteAllText(System.IO.Path.Combine(root, name), content);
         }
