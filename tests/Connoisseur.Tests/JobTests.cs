@@ -129,5 +129,47 @@ namespace Connoisseur.Tests
                 Assert.Contains("<InStock>0</InStock>", phone.File("Whisky.xml"));
             }
         }
+    
+        [Fact]
+        public void J7_PickACategoryOrSubcategory()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Write("Whisky.xml", Items(Talisker, "<ReviewItem><Name>Ardbeg</Name><Category>Islay</Category><Subcategory>Peated</Subcategory></ReviewItem>"));
+                string[] screens = phone.Run(
+                    "tap Whisky", "press add", "tap itemView.Category.DropDownImage", "type Filter islan", "type Filter Sp", "type Filter Speyside", "key Filter enter",
+                    "tap itemView.SubCategory.DropDownImage", "tap listbox[0]", "press save").Split("\n> ");
+                Assert.Contains("listbox[0]  TextBlock  \"Islay\"", screens[3]);
+                Assert.Contains("listbox[1]  TextBlock  \"Islands\"", screens[3]);
+                Assert.Contains("listbox[0]  TextBlock  \"Islands\"", screens[4]);
+                Assert.DoesNotContain("listbox[1]", screens[4]);
+                Assert.DoesNotContain("listbox[", screens[5]);
+                Assert.Contains("itemView.Category.TextBox  TextBox  \"Speyside\"", screens[7]);
+                Assert.Contains("itemView.SubCategory.TextBox  TextBox  \"\"", screens[7]);
+                string whisky = phone.File("Whisky.xml");
+                Assert.Contains("<Category>Speyside</Category>\n    <Subcategory>Peated</Subcategory>", whisky);
+
+                string screen = Phone.LastScreen(phone.Run("tap Whisky", "press add", "tap itemView.Category.DropDownImage", "type Filter Lowland", "tap OKCheck"));
+                Assert.Contains("itemView.Category.TextBox  TextBox  \"Lowland\"", screen);
+            }
+        }
+
+        [Fact]
+        public void J8_PickACigarFormatOrWrapper()
+        {
+            using (var phone = new Phone())
+            {
+                string[] screens = phone.Run(
+                    "tap Cigar", "press add", "type itemView.Name Cohiba", "swipe pcCollection Addon", "tap Cigar.Format.DropDownImage", "tap listbox[10]",
+                    "tap Cigar.Wrapper.DropDownImage", "tap Maduro", "press save").Split("\n> ");
+                Assert.Contains("listbox[14]  TextBlock  \"Double Toro/Gordo\"", screens[5]);
+                Assert.Contains("Cigar.Format.TextBox  TextBox  \"Churchill\"", screens[6]);
+                Assert.Contains("ColoradoMaduro.Lab  TextBlock  \"Colorado Maduro\"", screens[7]);
+                Assert.Contains("Cigar.Wrapper.TextBox  TextBox  \"Maduro\" read-only", screens[9]);
+                string cigar = phone.File("Cigar.xml");
+                Assert.Contains("<Format>Churchill</Format>", cigar);
+                Assert.Contains("<Wrapper>Maduro</Wrapper>", cigar);
+            }
+        }
     }
 }
