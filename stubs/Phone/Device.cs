@@ -166,7 +166,8 @@ namespace Microsoft.Phone
         /// </summary>
         public static void Pump()
         {
-            dispatcher.Run(ex => Report("[error] " + ex));
+            if (dispatcher != null)
+                dispatcher.Run(ex => Report("[error] " + ex));
         }
 
         #endregion

@@ -462,7 +462,7 @@ namespace System.Windows
         /// </summary>
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button)
         {
-            string answer = Microsoft.Phone.Device.Ask(string.Format("[message] {0}: {1}", caption, messageBoxText));
+            string answer = Microsoft.Phone.Device.Ask("[message] " + (string.IsNullOrEmpty(caption) ? string.Empty : caption + ": ") + messageBoxText);
             if (button == MessageBoxButton.OKCancel && answer != null && answer.Trim().Equals("cancel", StringComparison.OrdinalIgnoreCase))
                 return MessageBoxResult.Cancel;
             return MessageBoxResult.OK;

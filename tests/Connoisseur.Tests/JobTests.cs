@@ -171,5 +171,39 @@ namespace Connoisseur.Tests
                 Assert.Contains("<Wrapper>Maduro</Wrapper>", cigar);
             }
         }
+    
+        [Fact]
+        public void J9_Reviews()
+        {
+            using (var phone = new Phone())
+            {
+                string output = phone.Run("tap Whisky", "press add", "swipe pcCollection Reviews", "tap reviewList", "ok");
+                Assert.Contains("[app bar] new (disabled);", output);
+                Assert.Contains("[message] To add reviews save the new item first.", output);
+
+                phone.Write("Whisky.xml", Items("<ReviewItem><Name>Oban</Name></ReviewItem>"));
+                phone.Write("AppConfig.xml", "<Settings><DateTimeFormat>yyyy.MM.dd</DateTimeFormat></Settings>");
+                string date = System.DateTime.Now.ToString("yyyy.MM.dd");
+                string[] screens = phone.Run(
+                    "tap Whisky", "tap listbox[0]", "swipe pcCollection Reviews", "press new", "tap reviewView.star4", "type reviewView.Note smooth", "press save", "back").Split("\n> ");
+                Assert.Contains("reviewList[0].ratingControl.star4  Image  lit", screens[7]);
+                Assert.Contains("reviewList[0].Date  TextBlock  \"" + date + "\"", screens[7]);
+                Assert.Contains("reviewList[0].Note  TextBlock  \"smooth\"", screens[7]);
+                Assert.Contains("listbox[0].ratingControl.star4  Image  lit", screens[8]);
+                Assert.Contains("<Rating>4</Rating>", phone.File("Whisky.xml"));
+                Assert.Contains("<Note>smooth</Note>", phone.File("Whisky.xml"));
+
+                string screen = Phone.LastScreen(phone.Run(
+                    "tap Whisky", "tap listbox[0]", "swipe pcCollection Reviews", "tap reviewList[0]", "tap reviewView.star4", "drag reviewView.star1 -45", "press save"));
+                Assert.Contains("reviewList[0].ratingControl.star2  Image  lit", screen);
+                Assert.Contains("reviewList[0].ratingControl.star3  Image  dim", screen);
+                Assert.Contains("<Rating>2</Rating>", phone.File("Whisky.xml"));
+
+                output = phone.Run("tap Whisky", "tap listbox[0]", "swipe pcCollection Reviews", "tap reviewList[0]", "press delete", "ok");
+                Assert.Contains("[message] Delete review?: " + date, output);
+                Assert.DoesNotContain("reviewList[0]", Phone.LastScreen(output));
+                Assert.DoesNotContain("<Review>", phone.File("Whisky.xml"));
+            }
+        }
     }
 }
