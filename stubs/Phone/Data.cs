@@ -159,10 +159,21 @@ namespace System.Windows.Data
             }
         }
 
+        /// <summary>
+        /// A value set on the target from outside the binding goes to the source of a TwoWay
+        /// binding and ends any other binding.
+        /// </summary>
         internal void WriteBack()
         {
-            if (!this.updatingTarget)
+            if (this.updatingTarget)
+                return;
+            if (this.ParentBinding.Mode == BindingMode.TwoWay)
                 this.UpdateSource();
+            else
+            {
+                this.Detach();
+                this.Target.Bindings.Remove(this.TargetProperty);
+            }
         }
 
         internal void Detach()

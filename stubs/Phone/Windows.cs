@@ -123,7 +123,7 @@ namespace System.Windows
                 dp.Metadata.PropertyChangedCallback(this, args);
             this.OnPropertyChanged(args);
             BindingExpression expression;
-            if (this.Bindings.TryGetValue(dp, out expression) && expression.ParentBinding.Mode == BindingMode.TwoWay)
+            if (this.Bindings.TryGetValue(dp, out expression))
                 expression.WriteBack();
         }
 
@@ -217,6 +217,8 @@ namespace System.Windows
     {
         public static readonly DependencyProperty DataContextProperty =
             DependencyProperty.Register("DataContext", typeof(object), typeof(FrameworkElement), new PropertyMetadata(null));
+        public static readonly DependencyProperty TagProperty =
+            DependencyProperty.Register("Tag", typeof(object), typeof(FrameworkElement), new PropertyMetadata(null));
 
         private ResourceDictionary resources;
         internal Dictionary<string, object> NameScope;
@@ -228,7 +230,12 @@ namespace System.Windows
         }
 
         public string Name { get; set; }
-        public object Tag { get; set; }
+        public object Tag
+        {
+            get { return this.GetValue(TagProperty); }
+            set { this.SetValue(TagProperty, value); }
+        }
+
         public double Width { get; set; }
         public double Height { get; set; }
         public DependencyObject Parent { get { return this.ParentElement; } }

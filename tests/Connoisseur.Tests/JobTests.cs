@@ -1,3 +1,6 @@
+using System.IO;
+using System.Linq;
+using SkiaSharp;
 using Xunit;
 
 namespace Connoisseur.Tests
@@ -203,6 +206,45 @@ namespace Connoisseur.Tests
                 Assert.Contains("[message] Delete review?: " + date, output);
                 Assert.DoesNotContain("reviewList[0]", Phone.LastScreen(output));
                 Assert.DoesNotContain("<Review>", phone.File("Whisky.xml"));
+            }
+        }
+    
+        private static string Photo(int width, int height)
+        {
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.Guid.NewGuid() + ".png");
+            using (var bitmap = new SKBitmap(width, height))
+            using (var data = bitmap.Encode(SKEncodedImageFormat.Png, 100))
+                File.WriteAllBytes(path, data.ToArray());
+            return path;
+        }
+
+        [Fact]
+        public void J10_Pictures()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Write("Whisky.xml", Items("<ReviewItem><Name>Oban</Name></ReviewItem>"));
+                string[] screens = phone.Run(
+                    "tap Whisky", "tap listbox[0]", "swipe pcCollection Images", "press add", Photo(8, 6), "press add", Photo(4, 4), "press add", string.Empty,
+                    "tap ImageList.listbox[1]", "flick LayoutRoot left", "flick LayoutRoot left", "flick LayoutRoot right", "press delete", "ok").Split("\n> ");
+                Assert.Contains("ImageList.listbox[0]  Image  8x6", screens[5]);
+                Assert.Contains("ImageList.listbox[1]  Image  4x4", screens[5]);
+                Assert.DoesNotContain("listbox[2]", screens[6]);
+                Assert.Contains("Image  Image  4x4", screens[7]);
+                Assert.Contains("Image  Image  8x6", screens[8]);
+                Assert.Contains("Image  Image  4x4", screens[9]);
+                Assert.Contains("Image  Image  8x6", screens[10]);
+                Assert.Contains("Image  Image  4x4", screens[11]);
+
+                string picture = Directory.GetFiles(System.IO.Path.GetDirectoryName(phone.FilePath("Whisky.xml")), "*.jpg", SearchOption.AllDirectories).Single();
+                using (var stored = SKBitmap.Decode(picture))
+                    Assert.Equal(4, stored.Width);
+                Assert.Contains("<Filename>Pictures/" + System.IO.Path.GetFileName(picture) + "</Filename>", phone.File("Whisky.xml"));
+
+                string screen = Phone.LastScreen(phone.Run("tap Whisky", "tap listbox[0]", "swipe pcCollection Images", "tap ImageList.listbox[0]", "press delete", "ok", "back"));
+                Assert.Contains("ImageList.NoImgText  TextBlock  \"no image\"", screen);
+                Assert.False(File.Exists(picture));
+                Assert.Contains("<Pictures />", phone.File("Whisky.xml"));
             }
         }
     }
