@@ -19,7 +19,7 @@ namespace PRIVATO.Connoisseur
         /// Each name becomes a binding path such as "WineExtension.Vintage", so every entry must
         /// match a property of that category's extension class.
         /// </summary>
-        public List<string> BeerBindings = new List<string>() { "TopVermented","Vol"};
+        public List<string> BeerBindings = new List<string>() { "TopFermented","Vol"};
         public List<string> CigarBindings = new List<string>() { "Length", "Wrapper","Binder","Filler","RingGauge","SmokingTime","Format" };
         public List<string> WhiskyBindings = new List<string>() { "BottlingDate", "Vol", "Age" };
         public List<string> WineBindings = new List<string>() {"Vintage","Color","Vol"};

@@ -73,7 +73,7 @@ namespace PRIVATO.Connoisseur.ViewModels
                 if (!ReferenceEquals(value, this.ItemSettingField))
                 {
                     this.ItemSettingField = value;
-                    this.NotifyPropertyChanged("ItemSetting");
+                    this.NotifyPropertyChanged("SelectedItemSetting");
                 }
             }
         }

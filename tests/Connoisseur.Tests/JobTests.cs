@@ -10,7 +10,7 @@ namespace Connoisseur.Tests
     /// </summary>
     public class JobTests
     {
-        private const string Talisker = "<ReviewItem><Name>Talisker</Name><Category>Islands</Category><InStock>1</InStock><WhiskyExtension><Age>10</Age></WhiskyExtension>"
+        private const string Talisker = "<ReviewItem><Name>Talisker</Name><Origin>Skye</Origin><Category>Islands</Category><InStock>1</InStock><WhiskyExtension><Age>10</Age></WhiskyExtension>"
             + "<Reviews><Review><Rating>3</Rating></Review><Review><Rating>4</Rating></Review></Reviews></ReviewItem>";
 
         private static string Items(params string[] items)
@@ -98,7 +98,7 @@ namespace Connoisseur.Tests
                 Assert.Contains("<Review>", phone.File("Whisky.xml"));
 
                 screen = Phone.LastScreen(phone.Run("tap Whisky", "tap listbox[0]", "press edit", "type itemView.Note n", "key itemView.Name enter"));
-                Assert.Contains("itemView.Origin  TextBox  \"\" (focused)", screen);
+                Assert.Contains("itemView.Origin  TextBox  \"Skye\" (focused)", screen);
                 Assert.Contains("[app bar] edit (disabled); save; cancel;", screen);
                 Assert.Contains("[app bar] edit; save (disabled); cancel (disabled);", Phone.LastScreen(phone.Run("tap Whisky", "tap listbox[0]", "press edit", "press cancel")));
             }
@@ -245,6 +245,53 @@ namespace Connoisseur.Tests
                 Assert.Contains("ImageList.NoImgText  TextBlock  \"no image\"", screen);
                 Assert.False(File.Exists(picture));
                 Assert.Contains("<Pictures />", phone.File("Whisky.xml"));
+            }
+        }
+    
+        [Fact]
+        public void J11_AppSettings()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Write("Cigar.xml", Items("<ReviewItem><Name>Cohiba</Name><CigarExtension><Length>10</Length><RingGauge>2</RingGauge></CigarExtension></ReviewItem>"));
+                phone.Run("press config", "swipe pcCollection date", "tap DateTimeFormat.ListBox[5]", "swipe pcCollection units", "tap Unit.ListBox[1]", "press ok");
+                string settings = phone.File("AppConfig.xml");
+                Assert.Contains("<DateTimeFormat>yyyy.MM.dd</DateTimeFormat>", settings);
+                Assert.Contains("<Units>inch</Units>", settings);
+
+                string screen = Phone.LastScreen(phone.Run("press config", "tap DateTimeFormat.ListBox[0]", "tap Unit.ListBox[0]", "press cancel", "press config", "swipe pcCollection units"));
+                Assert.Contains("Unit.ListBox[1]  TextBlock  \"inch\" (selected)", screen);
+                Assert.Equal(settings, phone.File("AppConfig.xml"));
+
+                screen = Phone.LastScreen(phone.Run("tap Cigar", "tap listbox[0]", "press edit", "swipe pcCollection Addon", "type Cigar.RingGauge 1", "press save"));
+                Assert.Contains("Cigar.tbLength  TextBlock  \"Length (inch)\"", screen);
+                Assert.Contains("Cigar.Length  TextBox  \"3.94\" read-only", screen);
+                Assert.Contains("Cigar.tbRingGauge  TextBlock  \"Ring gauge (inch)\"", screen);
+                Assert.Contains("<Length>10</Length>", phone.File("Cigar.xml"));
+                Assert.Contains("<RingGauge>2.54</RingGauge>", phone.File("Cigar.xml"));
+            }
+        }
+
+        [Fact]
+        public void J12_CollectionFieldSettings()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Write("Whisky.xml", Items(Talisker));
+                string[] screens = phone.Run(
+                    "press config", "tap Whisky", "tap itemSettingsView.SmallItemView.btCategory", "tap listbox[2]",
+                    "tap itemSettingsView.SmallItemView.ChangeInStock", "type Filter Wrapper", "key Filter enter", "ok", "press ok",
+                    "tap Beer", "tap itemSettingsView.Hidden", "press ok", "press ok", "tap Whisky").Split("\n> ");
+                Assert.Contains("listbox[10]  TextBlock  \"Age\"", screens[3]);
+                Assert.Contains("itemSettingsView.SmallItemView.btCategory  TextBlock  \"Origin\"", screens[4]);
+                Assert.Contains("[message] Binding not found. It will be reset to default!", screens[7]);
+                Assert.Contains("itemSettingsView.SmallItemView.btInStock  TextBlock  \"InStock\"", screens[7]);
+                Assert.DoesNotContain("\"Beer\"", screens[12]);
+                Assert.Contains("listbox[0].btCategory  TextBlock  \"Skye\"", screens[13]);
+                Assert.DoesNotContain("Islands", screens[13]);
+                string settings = phone.File("AppConfig.xml");
+                Assert.Contains("<CategoryBinding>Origin</CategoryBinding>", settings);
+                Assert.Contains("<ItemName>Beer</ItemName>\n      <Hidden>true</Hidden>", settings);
             }
         }
     }
