@@ -294,5 +294,42 @@ namespace Connoisseur.Tests
                 Assert.Contains("<ItemName>Beer</ItemName>\n      <Hidden>true</Hidden>", settings);
             }
         }
+    
+        [Fact]
+        public void J13_Coaster()
+        {
+            using (var phone = new Phone())
+            {
+                string[] screens = phone.Run(
+                    "press coaster", "press add", "type CoasterItem Pils", "tap OKImage", "press add", "type CoasterItem Stout", "key CoasterItem enter",
+                    "press add", "key CoasterItem enter", "press add", "type CoasterItem Ale", "tap CancelBorder",
+                    "tap list[0]", "tap list[0]", "tap list[0]", "menu list[0] edit", "flick selector10 up", "flick selector1 down", "flick selector1 down", "press ok", "back").Split("\n> ");
+                Assert.Contains("== Coaster /Coaster.xaml (disabled)", screens[2]);
+                Assert.Contains("[app bar]", screens[4]);
+                Assert.Contains("list[1].drink  TextBlock  \"Stout\"", screens[7]);
+                Assert.DoesNotContain("list[2]", screens[12]);
+                Assert.Contains("[vibrate] 100 ms", screens[15]);
+                Assert.Contains("list[0].stripeCount1.Line4  Path  |", screens[15]);
+                Assert.DoesNotContain("list[0].stripeCount1.Line5", screens[15]);
+                Assert.Contains("selector1  LoopingSelector  (4)", screens[16]);
+                Assert.Contains("list[0].stripeCount2.Line5  Path  |", screens[20]);
+                Assert.Contains("list[0].stripeCount3.Line2  Path  |", screens[20]);
+                Assert.DoesNotContain("list[0].stripeCount3.Line3", screens[20]);
+                Assert.Contains("<Name>Pils</Name>\n      <Count>12</Count>", phone.File("AppConfig.xml"));
+                Assert.Contains("<Name>Stout</Name>\n      <Count>1</Count>", phone.File("AppConfig.xml"));
+                Assert.DoesNotContain("Ale", phone.File("AppConfig.xml"));
+
+                screens = phone.Run("press coaster", "menu list[1] clear", "menu list[0] delete", "back").Split("\n> ");
+                Assert.Contains("list[0].stripeCount3.Line2  Path  |", screens[1]);
+                Assert.DoesNotContain("Pils", phone.File("AppConfig.xml"));
+                Assert.Contains("<Name>Stout</Name>\n      <Count>0</Count>", phone.File("AppConfig.xml"));
+
+                screens = phone.Run("press coaster", "tap list[0]", "press clear", "cancel", "press clear", "ok", "press delete", "cancel", "press delete", "ok").Split("\n> ");
+                Assert.Contains("list[0].stripeCount1.Line1", screens[3]);
+                Assert.DoesNotContain("list[0].stripeCount1.Line1", screens[4]);
+                Assert.Contains("list[0].drink", screens[5]);
+                Assert.DoesNotContain("list[0]", screens[6]);
+            }
+        }
     }
 }
