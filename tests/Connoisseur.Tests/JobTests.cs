@@ -331,5 +331,39 @@ namespace Connoisseur.Tests
                 Assert.DoesNotContain("list[0]", screens[6]);
             }
         }
+    
+        [Fact]
+        public void J14_LeaveAndComeBack()
+        {
+            using (var phone = new Phone())
+            {
+                phone.Write("Whisky.xml", Items(Talisker));
+                string[] screens = phone.Run(
+                    "press coaster", "press add", "type CoasterItem Pils", "tap OKImage", "tap list[0]", "deactivate").Split("\n> ");
+                Assert.Contains("<Name>Pils</Name>\n      <Count>2</Count>", phone.File("AppConfig.xml"));
+
+                screens = phone.Run(
+                    "tap Whisky", "tap listbox[0]", "press edit", "swipe pcCollection Addon", "type Whisky.Age 25", "swipe pcCollection Detail", "type itemView.Name Talisker 25",
+                    "deactivate", "activate", "tombstone", "swipe pcCollection Addon", "back").Split("\n> ");
+                Assert.Equal(screens[7].Substring(screens[7].IndexOf("==")), screens[9].Substring(screens[9].IndexOf("==")));
+                Assert.Contains("== EditPage /EditPage.xaml", screens[10]);
+                Assert.Contains("itemView.Name  TextBox  \"Talisker 25\"", screens[10]);
+                Assert.Contains("itemView.Origin  TextBox  \"Skye\"", screens[10]);
+                Assert.Contains("[app bar] edit (disabled); save; cancel;", screens[10]);
+                Assert.Contains("Whisky.Age  TextBox  \"25\"", screens[11]);
+                Assert.Contains("PageTitle  TextBlock  \"Whisky\"", screens[12]);
+                Assert.Contains("listbox[0].btItemName  TextBlock  \"Talisker\"", screens[12]);
+            }
+        }
+
+        [Fact]
+        public void J15_About()
+        {
+            using (var phone = new Phone())
+            {
+                string output = phone.Run("press config", "swipe pcCollection about", "tap image2");
+                Assert.Contains("[browser] http://blog.example/", output);
+            }
+        }
     }
 }
