@@ -281,14 +281,16 @@ namespace Connoisseur.Tests
                 string[] screens = phone.Run(
                     "press config", "tap Whisky", "tap itemSettingsView.SmallItemView.btCategory", "tap listbox[2]",
                     "tap itemSettingsView.SmallItemView.ChangeInStock", "type Filter Wrapper", "key Filter enter", "ok", "press ok",
-                    "tap Beer", "tap itemSettingsView.Hidden", "press ok", "press ok", "tap Whisky").Split("\n> ");
+                    "tap Beer", "tap itemSettingsView.SmallItemView.btSubCategory", "tap listbox[8]", "tap itemSettingsView.Hidden", "press ok", "press ok",
+                    "tap Whisky").Split("\n> ");
                 Assert.Contains("listbox[10]  TextBlock  \"Age\"", screens[3]);
                 Assert.Contains("itemSettingsView.SmallItemView.btCategory  TextBlock  \"Origin\"", screens[4]);
                 Assert.Contains("[message] Binding not found. It will be reset to default!", screens[7]);
                 Assert.Contains("itemSettingsView.SmallItemView.btInStock  TextBlock  \"InStock\"", screens[7]);
-                Assert.DoesNotContain("\"Beer\"", screens[12]);
-                Assert.Contains("listbox[0].btCategory  TextBlock  \"Skye\"", screens[13]);
-                Assert.DoesNotContain("Islands", screens[13]);
+                Assert.Contains("itemSettingsView.SmallItemView.btSubCategory  TextBlock  \"BeerExtension.TopFermented\"", screens[11]);
+                Assert.DoesNotContain("\"Beer\"", screens[14]);
+                Assert.Contains("listbox[0].btCategory  TextBlock  \"Skye\"", screens[15]);
+                Assert.DoesNotContain("Islands", screens[15]);
                 string settings = phone.File("AppConfig.xml");
                 Assert.Contains("<CategoryBinding>Origin</CategoryBinding>", settings);
                 Assert.Contains("<ItemName>Beer</ItemName>\n      <Hidden>true</Hidden>", settings);
