@@ -68,7 +68,6 @@ namespace System.Windows.Controls
         }
 
         public UIElementCollection Children { get; private set; }
-        public Brush Background { get; set; }
 
         internal override IEnumerable<FrameworkElement> LogicalChildren
         {
@@ -79,8 +78,6 @@ namespace System.Windows.Controls
     public class Grid : Panel { }
 
     public class StackPanel : Panel { }
-
-    public class Canvas : Panel { }
 
     public class Control : FrameworkElement
     {
@@ -101,8 +98,6 @@ namespace System.Windows.Controls
 
         public bool IsTabStop { get; set; }
         public int TabIndex { get; set; }
-        public Brush Foreground { get; set; }
-        public Brush Background { get; set; }
 
         public event DependencyPropertyChangedEventHandler IsEnabledChanged;
 
@@ -224,7 +219,6 @@ namespace System.Windows.Controls
         }
 
         public bool IsReadOnly { get; set; }
-        public bool AcceptsReturn { get; set; }
         public int SelectionStart { get; set; }
         public int SelectionLength { get; set; }
 
@@ -464,7 +458,7 @@ namespace System.Windows.Input
 {
     public delegate void KeyEventHandler(object sender, KeyEventArgs e);
 
-    public enum Key { None, Enter, Back, Space, Unknown }
+    public enum Key { Enter, Unknown }
 
     public class KeyEventArgs : RoutedEventArgs
     {
@@ -474,7 +468,6 @@ namespace System.Windows.Input
         }
 
         public Key Key { get; private set; }
-        public bool Handled { get; set; }
     }
 
     public static class FocusManager
@@ -490,10 +483,7 @@ namespace System.Windows.Input
         {
             if (object.ReferenceEquals(focused, element))
                 return;
-            var old = focused as UIElement;
             focused = element;
-            if (old != null)
-                old.RaiseLostFocus();
             element.RaiseGotFocus();
         }
     }
@@ -515,7 +505,7 @@ namespace System.Windows.Media
         public Color Color { get; set; }
     }
 
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public byte A { get; set; }
         public byte R { get; set; }
@@ -544,31 +534,10 @@ namespace System.Windows.Media
                 throw new FormatException("Unknown colour: " + text);
             return (Color)named.GetValue(null, null);
         }
-
-        public bool Equals(Color other)
-        {
-            return this.A == other.A && this.R == other.R && this.G == other.G && this.B == other.B;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is Color && this.Equals((Color)obj);
-        }
-
-        public override int GetHashCode()
-        {
-            return (this.A << 24) | (this.R << 16) | (this.G << 8) | this.B;
-        }
-
-        public override string ToString()
-        {
-            return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", this.A, this.R, this.G, this.B);
-        }
     }
 
     public static class Colors
     {
-        public static Color Black { get { return Color.FromArgb(255, 0, 0, 0); } }
         public static Color White { get { return Color.FromArgb(255, 255, 255, 255); } }
         public static Color DarkGray { get { return Color.FromArgb(255, 169, 169, 169); } }
         public static Color Transparent { get { return Color.FromArgb(0, 255, 255, 255); } }

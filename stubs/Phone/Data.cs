@@ -17,12 +17,10 @@ namespace System.Windows.Data
         object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture);
     }
 
-    public enum BindingMode { OneWay, OneTime, TwoWay }
+    public enum BindingMode { OneWay, TwoWay }
 
     public class Binding
     {
-        public Binding() { }
-
         public Binding(string path)
         {
             this.Path = path;

@@ -114,7 +114,7 @@ namespace Microsoft.Phone
         /// </summary>
         public static void Activate()
         {
-            PhoneApplicationService.Current.RaiseActivated(true);
+            PhoneApplicationService.Current.RaiseActivated();
             var page = Frame.Page;
             if (page != null)
                 page.NavigatedTo(new System.Windows.Navigation.NavigationEventArgs(page, page.Source, System.Windows.Navigation.NavigationMode.Back));
@@ -135,21 +135,16 @@ namespace Microsoft.Phone
             dispatcher = new Dispatcher();
             SynchronizationContext.SetSynchronizationContext(dispatcher);
             CreateApp();
-            PhoneApplicationService.Current.RaiseActivated(false);
+            PhoneApplicationService.Current.RaiseActivated();
             Frame.Restore(back, current);
             Pump();
         }
 
         /// <summary>
-        /// The hardware back key: the page may cancel it; with no page to go back to the app
-        /// closes.
+        /// The hardware back key; with no page to go back to the app closes.
         /// </summary>
         public static bool Back()
         {
-            var e = new CancelEventArgs();
-            Frame.Page.BackKeyPress(e);
-            if (e.Cancel)
-                return true;
             if (!Frame.CanGoBack)
             {
                 PhoneApplicationService.Current.RaiseClosing();
@@ -167,7 +162,7 @@ namespace Microsoft.Phone
         public static void Pump()
         {
             if (dispatcher != null)
-                dispatcher.Run(ex => Report("[error] " + ex));
+                dispatcher.Run(ex => Report("[error] " + ex.GetType().Name + ": " + ex.Message));
         }
 
         #endregion
@@ -221,7 +216,7 @@ namespace Microsoft.Phone
         private static void Raise(FrameworkElement element, GestureEventArgs e)
         {
             e.OriginalSource = element;
-            for (var target = element; target != null && !e.Handled; target = target.ParentElement)
+            for (var target = element; target != null; target = target.ParentElement)
             {
                 var listener = GestureService.Find(target);
                 if (listener != null)
@@ -357,9 +352,9 @@ namespace Microsoft.Phone
 
         public static void Drag(FrameworkElement element, double horizontalChange)
         {
-            Raise(element, new DragStartedGestureEventArgs { Direction = Orientation.Horizontal });
-            Raise(element, new DragDeltaGestureEventArgs { Direction = Orientation.Horizontal, HorizontalChange = horizontalChange });
-            Raise(element, new DragCompletedGestureEventArgs { Direction = Orientation.Horizontal, HorizontalChange = horizontalChange });
+            Raise(element, new DragStartedGestureEventArgs());
+            Raise(element, new DragDeltaGestureEventArgs { HorizontalChange = horizontalChange });
+            Raise(element, new DragCompletedGestureEventArgs());
             Pump();
         }
 

@@ -21,7 +21,7 @@ namespace System.Windows.Navigation
     public delegate void NavigatedEventHandler(object sender, NavigationEventArgs e);
     public delegate void NavigationFailedEventHandler(object sender, NavigationFailedEventArgs e);
 
-    public enum NavigationMode { New, Back, Forward, Refresh }
+    public enum NavigationMode { New, Back }
 
     public class NavigationEventArgs : EventArgs
     {
@@ -53,7 +53,6 @@ namespace System.Windows.Navigation
     {
         public Exception Exception { get; internal set; }
         public Uri Uri { get; internal set; }
-        public bool Handled { get; set; }
     }
 
     public sealed class NavigationContext
@@ -73,11 +72,6 @@ namespace System.Windows.Navigation
         internal NavigationService(Microsoft.Phone.Controls.PhoneApplicationFrame frame)
         {
             this.frame = frame;
-        }
-
-        public bool CanGoBack
-        {
-            get { return this.frame.CanGoBack; }
         }
 
         public bool Navigate(Uri source)
@@ -104,12 +98,10 @@ namespace Microsoft.Phone.Controls
         protected virtual void OnNavigatedTo(NavigationEventArgs e) { }
         protected virtual void OnNavigatedFrom(NavigationEventArgs e) { }
         protected virtual void OnNavigatingFrom(NavigatingCancelEventArgs e) { }
-        protected virtual void OnBackKeyPress(CancelEventArgs e) { }
 
         internal void NavigatedTo(NavigationEventArgs e) { this.OnNavigatedTo(e); }
         internal void NavigatedFrom(NavigationEventArgs e) { this.OnNavigatedFrom(e); }
         internal void NavigatingFrom(NavigatingCancelEventArgs e) { this.OnNavigatingFrom(e); }
-        internal void BackKeyPress(CancelEventArgs e) { this.OnBackKeyPress(e); }
     }
 
     /// <summary>
@@ -265,8 +257,6 @@ namespace Microsoft.Phone.Controls
     {
         private object selectedItem;
 
-        public object Title { get; set; }
-
         public object SelectedItem
         {
             get { return this.selectedItem ?? this.ShownItems.FirstOrDefault(); }
@@ -287,7 +277,6 @@ namespace Microsoft.Phone.Controls
     public class GestureEventArgs : EventArgs
     {
         public object OriginalSource { get; internal set; }
-        public bool Handled { get; set; }
     }
 
     public class FlickGestureEventArgs : GestureEventArgs
@@ -297,24 +286,14 @@ namespace Microsoft.Phone.Controls
         public double VerticalVelocity { get; internal set; }
     }
 
-    public class DragStartedGestureEventArgs : GestureEventArgs
-    {
-        public Orientation Direction { get; internal set; }
-    }
+    public class DragStartedGestureEventArgs : GestureEventArgs { }
 
     public class DragDeltaGestureEventArgs : GestureEventArgs
     {
-        public Orientation Direction { get; internal set; }
         public double HorizontalChange { get; internal set; }
-        public double VerticalChange { get; internal set; }
     }
 
-    public class DragCompletedGestureEventArgs : GestureEventArgs
-    {
-        public Orientation Direction { get; internal set; }
-        public double HorizontalChange { get; internal set; }
-        public double VerticalChange { get; internal set; }
-    }
+    public class DragCompletedGestureEventArgs : GestureEventArgs { }
 
     public class GestureListener
     {
@@ -337,11 +316,6 @@ namespace Microsoft.Phone.Controls
     public static class GestureService
     {
         private static readonly ConditionalWeakTable<DependencyObject, GestureListener> listeners = new ConditionalWeakTable<DependencyObject, GestureListener>();
-
-        public static GestureListener GetGestureListener(DependencyObject obj)
-        {
-            return listeners.GetValue(obj, o => new GestureListener());
-        }
 
         public static void SetGestureListener(DependencyObject obj, GestureListener value)
         {
@@ -461,10 +435,7 @@ namespace Microsoft.Phone.Shell
 
     public class LaunchingEventArgs : EventArgs { }
 
-    public class ActivatedEventArgs : EventArgs
-    {
-        public bool IsApplicationInstancePreserved { get; internal set; }
-    }
+    public class ActivatedEventArgs : EventArgs { }
 
     public class DeactivatedEventArgs : EventArgs { }
 
@@ -493,10 +464,10 @@ namespace Microsoft.Phone.Shell
                 this.Launching(this, new LaunchingEventArgs());
         }
 
-        internal void RaiseActivated(bool preserved)
+        internal void RaiseActivated()
         {
             if (this.Activated != null)
-                this.Activated(this, new ActivatedEventArgs { IsApplicationInstancePreserved = preserved });
+                this.Activated(this, new ActivatedEventArgs());
         }
 
         internal void RaiseDeactivated()
@@ -517,15 +488,10 @@ namespace Microsoft.Phone.Tasks
 {
     public enum TaskResult { None, OK, Cancel }
 
-    public class TaskEventArgs : EventArgs
+    public class PhotoResult : EventArgs
     {
         public TaskResult TaskResult { get; internal set; }
-    }
-
-    public class PhotoResult : TaskEventArgs
-    {
         public Stream ChosenPhoto { get; internal set; }
-        public string OriginalFileName { get; internal set; }
     }
 
     /// <summary>
@@ -544,8 +510,7 @@ namespace Microsoft.Phone.Tasks
             var result = new PhotoResult { TaskResult = TaskResult.Cancel };
             if (!string.IsNullOrWhiteSpace(path))
             {
-                result.OriginalFileName = path.Trim();
-                result.ChosenPhoto = new MemoryStream(File.ReadAllBytes(result.OriginalFileName));
+                result.ChosenPhoto = new MemoryStream(File.ReadAllBytes(path.Trim()));
                 result.TaskResult = TaskResult.OK;
             }
             Microsoft.Phone.Device.Post(() =>

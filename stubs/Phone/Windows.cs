@@ -37,8 +37,6 @@ namespace System.Windows
     {
         public PropertyMetadata(object defaultValue) : this(defaultValue, null) { }
 
-        public PropertyMetadata(PropertyChangedCallback propertyChangedCallback) : this(null, propertyChangedCallback) { }
-
         public PropertyMetadata(object defaultValue, PropertyChangedCallback propertyChangedCallback)
         {
             this.DefaultValue = defaultValue;
@@ -189,7 +187,6 @@ namespace System.Windows
         }
 
         public event RoutedEventHandler GotFocus;
-        public event RoutedEventHandler LostFocus;
         public event Input.KeyEventHandler KeyDown;
         public event Input.KeyEventHandler KeyUp;
 
@@ -197,12 +194,6 @@ namespace System.Windows
         {
             if (this.GotFocus != null)
                 this.GotFocus(this, new RoutedEventArgs { OriginalSource = this });
-        }
-
-        internal void RaiseLostFocus()
-        {
-            if (this.LostFocus != null)
-                this.LostFocus(this, new RoutedEventArgs { OriginalSource = this });
         }
 
         internal void RaiseKey(bool down, Input.Key key)
@@ -354,7 +345,7 @@ namespace System.Windows
         }
     }
 
-    public class ResourceDictionary : IEnumerable
+    public class ResourceDictionary
     {
         private readonly Dictionary<object, object> entries = new Dictionary<object, object>();
 
@@ -392,11 +383,6 @@ namespace System.Windows
             return this.entries.ContainsKey(key);
         }
 
-        public int Count
-        {
-            get { return this.entries.Count; }
-        }
-
         internal static object FindGlobal(object key)
         {
             object value;
@@ -405,18 +391,9 @@ namespace System.Windows
                 return value;
             return Theme.TryGetValue(key, out value) ? value : null;
         }
-
-        public IEnumerator GetEnumerator()
-        {
-            return this.entries.GetEnumerator();
-        }
     }
 
-    public class ApplicationUnhandledExceptionEventArgs : EventArgs
-    {
-        public Exception ExceptionObject { get; set; }
-        public bool Handled { get; set; }
-    }
+    public class ApplicationUnhandledExceptionEventArgs : EventArgs { }
 
     public class Application
     {
@@ -442,14 +419,6 @@ namespace System.Windows
         public static void LoadComponent(object component, Uri resourceLocator)
         {
             Markup.XamlLoader.Load(component, resourceLocator);
-        }
-
-        internal bool RaiseUnhandledException(Exception e)
-        {
-            var args = new ApplicationUnhandledExceptionEventArgs { ExceptionObject = e };
-            if (this.UnhandledException != null)
-                this.UnhandledException(this, args);
-            return args.Handled;
         }
     }
 
@@ -514,7 +483,7 @@ namespace System.IO.IsolatedStorage
     /// <summary>
     /// The application's settings dictionary, kept in memory for the life of the process.
     /// </summary>
-    public sealed class IsolatedStorageSettings : IEnumerable<KeyValuePair<string, object>>
+    public sealed class IsolatedStorageSettings
     {
         private static readonly IsolatedStorageSettings application = new IsolatedStorageSettings();
         private readonly Dictionary<string, object> entries = new Dictionary<string, object>();
@@ -532,11 +501,6 @@ namespace System.IO.IsolatedStorage
             set { this.entries[key] = value; }
         }
 
-        public int Count
-        {
-            get { return this.entries.Count; }
-        }
-
         public void Add(string key, object value)
         {
             this.entries.Add(key, value);
@@ -550,26 +514,6 @@ namespace System.IO.IsolatedStorage
         public bool Remove(string key)
         {
             return this.entries.Remove(key);
-        }
-
-        public bool TryGetValue<T>(string key, out T value)
-        {
-            object found;
-            bool ok = this.entries.TryGetValue(key, out found) && found is T;
-            value = ok ? (T)found : default(T);
-            return ok;
-        }
-
-        public void Save() { }
-
-        public IEnumerator<KeyValuePair<string, object>> GetEnumerator()
-        {
-            return this.entries.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return this.GetEnumerator();
         }
     }
 }
