@@ -423,26 +423,12 @@ namespace System.Windows.Controls
 
 namespace System.Windows.Controls.Primitives
 {
-    public class Popup : FrameworkElement
+    /// <summary>
+    /// Shows its child only while open.
+    /// </summary>
+    public class Popup : Border
     {
-        private UIElement child;
-
         public bool IsOpen { get; set; }
-
-        public UIElement Child
-        {
-            get { return this.child; }
-            set
-            {
-                this.Adopt(this.child, value);
-                this.child = value;
-            }
-        }
-
-        internal override IEnumerable<FrameworkElement> LogicalChildren
-        {
-            get { return Only(this.child); }
-        }
     }
 }
 
