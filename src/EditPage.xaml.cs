@@ -254,8 +254,6 @@ namespace PRIVATO.Connoisseur
             {
                 try
                 {
-                    // If the selected item is not in Items, IndexOf gives -1 and the indexer
-                    // throws before SelectedReviewItem is assigned. The save below still runs.
                     global::Connoisseur.App.ViewModel.SelectedReviewItem = global::Connoisseur.App.ViewModel.Items[global::Connoisseur.App.ViewModel.Items.IndexOf(global::Connoisseur.App.ViewModel.SelectedReviewItem)] = global::Connoisseur.App.ViewModel.EditReviewItem.ReviewItem;
                 }
                 catch (Exception ex)

@@ -178,11 +178,11 @@ namespace Connoisseur
             // in memory is still current.
             if (!ViewModel.IsDataLoaded)
             {
-                // Restores in the reverse order of Application_Deactivated: temp store first, then
-                // settings, then view model data.
+                // View model data first, then the temp store, whose list, selection and edit copy
+                // replace it, so the restored selection is one of Items; then settings.
+                ViewModel.LoadData();
                 TempStore.Activate();
                 Connoisseur.App.ResetSettings();
-                ViewModel.LoadData();
             }
 
         }

@@ -346,15 +346,19 @@ namespace Connoisseur.Tests
 
                 screens = phone.Run(
                     "tap Whisky", "tap listbox[0]", "press edit", "swipe pcCollection Addon", "type Whisky.Age 25", "swipe pcCollection Detail", "type itemView.Name Talisker 25",
-                    "deactivate", "activate", "tombstone", "swipe pcCollection Addon", "back").Split("\n> ");
+                    "deactivate", "activate", "tombstone", "swipe pcCollection Addon", "press save", "back", "tap listbox[0]", "tombstone", "press consume one").Split("\n> ");
                 Assert.Equal(screens[7].Substring(screens[7].IndexOf("==")), screens[9].Substring(screens[9].IndexOf("==")));
                 Assert.Contains("== EditPage /EditPage.xaml", screens[10]);
                 Assert.Contains("itemView.Name  TextBox  \"Talisker 25\"", screens[10]);
                 Assert.Contains("itemView.Origin  TextBox  \"Skye\"", screens[10]);
                 Assert.Contains("[app bar] edit (disabled); save; cancel;", screens[10]);
                 Assert.Contains("Whisky.Age  TextBox  \"25\"", screens[11]);
-                Assert.Contains("PageTitle  TextBlock  \"Whisky\"", screens[12]);
-                Assert.Contains("listbox[0].btItemName  TextBlock  \"Talisker\"", screens[12]);
+                Assert.Contains("PageTitle  TextBlock  \"Whisky\"", screens[13]);
+                Assert.Contains("listbox[0].btItemName  TextBlock  \"Talisker 25\"", screens[13]);
+                string whisky = phone.File("Whisky.xml");
+                Assert.Contains("<Name>Talisker 25</Name>", whisky);
+                Assert.Contains("<Age>25</Age>", whisky);
+                Assert.Contains("<InStock>0</InStock>", whisky);
             }
         }
 
