@@ -90,6 +90,19 @@ namespace PRIVATO.Connoisseur
             }
         }
 
+        /// <summary>
+        /// Going back closes the page, and a closed page takes no more answers of the selection
+        /// page: the edit page's pickers send the same source names.
+        /// </summary>
+        protected override void OnNavigatedFrom(NavigationEventArgs e)
+        {
+            if (e.NavigationMode.Equals(NavigationMode.Back))
+            {
+                App.ListSelectionChanged -= new EventHandler<StringValueEventArg>(App_ListSelectionChanged);
+            }
+            base.OnNavigatedFrom(e);
+        }
+
         private void AppBar_Close(object sender, EventArgs e)
         {
             NavigationService.GoBack();

@@ -282,7 +282,8 @@ namespace Connoisseur.Tests
                     "press config", "tap Whisky", "tap itemSettingsView.SmallItemView.btCategory", "tap listbox[2]",
                     "tap itemSettingsView.SmallItemView.ChangeInStock", "type Filter Wrapper", "key Filter enter", "ok", "press ok",
                     "tap Beer", "tap itemSettingsView.SmallItemView.btSubCategory", "tap listbox[8]", "tap itemSettingsView.Hidden", "press ok", "press ok",
-                    "tap Whisky").Split("\n> ");
+                    "tap Whisky", "press add", "type itemView.Name Ardbeg 10", "tap itemView.SubCategory.DropDownImage", "type Filter Peated", "key Filter enter", "press save",
+                    "back", "back", "press config", "press ok").Split("\n> ");
                 Assert.Contains("listbox[10]  TextBlock  \"Age\"", screens[3]);
                 Assert.Contains("itemSettingsView.SmallItemView.btCategory  TextBlock  \"Origin\"", screens[4]);
                 Assert.Contains("[message] Binding not found. It will be reset to default!", screens[7]);
@@ -294,6 +295,9 @@ namespace Connoisseur.Tests
                 string settings = phone.File("AppConfig.xml");
                 Assert.Contains("<CategoryBinding>Origin</CategoryBinding>", settings);
                 Assert.Contains("<ItemName>Beer</ItemName>\n      <Hidden>true</Hidden>", settings);
+                Assert.Contains("<SubCategoryBinding>BeerExtension.TopFermented</SubCategoryBinding>", settings);
+                Assert.DoesNotContain("[message]", string.Join("\n> ", screens.Skip(16)));
+                Assert.Contains("<Subcategory>Peated</Subcategory>", phone.File("Whisky.xml"));
             }
         }
     
