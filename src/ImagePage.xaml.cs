@@ -160,15 +160,14 @@ namespace PRIVATO.Connoisseur
             if (e.TaskResult.Equals(TaskResult.OK))
             {
                 BitmapImage bitmap = new BitmapImage();
-                // The photo is re-encoded into isolated storage and also shown directly from this
-                // bitmap.
+                // The photo is re-encoded into isolated storage; the Image shows it through its
+                // binding to SelectedPicture.
                 bitmap.SetSource(e.ChosenPhoto);
                 var filepath = SaveImageLocal(bitmap);
                 var pic = new Picture(filepath);
                 App.ViewModel.SelectedPicture = pic;
                 App.ViewModel.SelectedReviewItem.Pictures.Add(pic);
                 App.ViewModel.Save();
-                this.Image.Source = bitmap;                
             }
         }
 

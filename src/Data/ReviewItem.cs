@@ -296,6 +296,7 @@ namespace PRIVATO.Connoisseur.Data
             set
             {
                 this.reviews = value;
+                this.reviews.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(reviews_CollectionChanged);
                 this.OnPropertyChanged("Reviews");
             }
         }

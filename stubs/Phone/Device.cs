@@ -97,6 +97,12 @@ namespace Microsoft.Phone
         /// </summary>
         public static void Deactivate()
         {
+            Leave();
+            Pump();
+        }
+
+        internal static void Leave()
+        {
             var page = Frame.Page;
             var external = new Uri("app://external/", UriKind.Absolute);
             if (page != null)
@@ -105,7 +111,6 @@ namespace Microsoft.Phone
                 page.NavigatedFrom(new System.Windows.Navigation.NavigationEventArgs(null, external, System.Windows.Navigation.NavigationMode.New));
             }
             PhoneApplicationService.Current.RaiseDeactivated();
-            Pump();
         }
 
         /// <summary>
@@ -113,11 +118,22 @@ namespace Microsoft.Phone
         /// </summary>
         public static void Activate()
         {
+            Return(null);
+            Pump();
+        }
+
+        /// <summary>
+        /// Activated, then the answer of the chooser the app was left for (its Completed), then the
+        /// page is shown again.
+        /// </summary>
+        internal static void Return(Action answer)
+        {
             PhoneApplicationService.Current.RaiseActivated();
+            if (answer != null)
+                answer();
             var page = Frame.Page;
             if (page != null)
                 page.NavigatedTo(new System.Windows.Navigation.NavigationEventArgs(page, page.Source, System.Windows.Navigation.NavigationMode.Back));
-            Pump();
         }
 
         /// <summary>

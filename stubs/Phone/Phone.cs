@@ -494,8 +494,9 @@ namespace Microsoft.Phone.Tasks
     }
 
     /// <summary>
-    /// Asks the phone for a photo: a file path, or nothing for Cancel. Completed comes after Show
-    /// has returned.
+    /// Asks the phone for a photo: a file path, or nothing for Cancel. After Show has returned the
+    /// app goes to the background (the page is left, Deactivated); it comes back with Activated,
+    /// Completed, and the page shown again.
     /// </summary>
     public class PhotoChooserTask
     {
@@ -505,17 +506,21 @@ namespace Microsoft.Phone.Tasks
 
         public void Show()
         {
-            string path = Microsoft.Phone.Device.Ask("[photo chooser]");
-            var result = new PhotoResult { TaskResult = TaskResult.Cancel };
-            if (!string.IsNullOrWhiteSpace(path))
-            {
-                result.ChosenPhoto = new MemoryStream(File.ReadAllBytes(path.Trim()));
-                result.TaskResult = TaskResult.OK;
-            }
             Microsoft.Phone.Device.Post(() =>
             {
-                if (this.Completed != null)
-                    this.Completed(this, result);
+                Microsoft.Phone.Device.Leave();
+                string path = Microsoft.Phone.Device.Ask("[photo chooser]");
+                var result = new PhotoResult { TaskResult = TaskResult.Cancel };
+                if (!string.IsNullOrWhiteSpace(path))
+                {
+                    result.ChosenPhoto = new MemoryStream(File.ReadAllBytes(path.Trim()));
+                    result.TaskResult = TaskResult.OK;
+                }
+                Microsoft.Phone.Device.Return(() =>
+                {
+                    if (this.Completed != null)
+                        this.Completed(this, result);
+                });
             });
         }
     }

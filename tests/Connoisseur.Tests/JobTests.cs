@@ -226,19 +226,24 @@ namespace Connoisseur.Tests
                 phone.Write("Whisky.xml", Items("<ReviewItem><Name>Oban</Name></ReviewItem>"));
                 string[] screens = phone.Run(
                     "tap Whisky", "tap listbox[0]", "swipe pcCollection Images", "press add", Photo(8, 6), "press add", Photo(4, 4), "press add", string.Empty,
-                    "tap ImageList.listbox[1]", "flick LayoutRoot left", "flick LayoutRoot left", "flick LayoutRoot right", "press delete", "ok").Split("\n> ");
+                    "tap ImageList.listbox[1]", "flick LayoutRoot left", "press add", Photo(2, 2), "flick LayoutRoot left", "flick LayoutRoot right", "press delete", "ok",
+                    "flick LayoutRoot right", "press delete", "ok").Split("\n> ");
+                Assert.DoesNotContain("no image", screens[4]);
                 Assert.Contains("ImageList.listbox[0]  Image  8x6", screens[5]);
                 Assert.Contains("ImageList.listbox[1]  Image  4x4", screens[5]);
                 Assert.DoesNotContain("listbox[2]", screens[6]);
                 Assert.Contains("Image  Image  4x4", screens[7]);
                 Assert.Contains("Image  Image  8x6", screens[8]);
-                Assert.Contains("Image  Image  4x4", screens[9]);
+                Assert.Contains("Image  Image  2x2", screens[9]);
                 Assert.Contains("Image  Image  8x6", screens[10]);
-                Assert.Contains("Image  Image  4x4", screens[11]);
+                Assert.Contains("Image  Image  2x2", screens[11]);
+                Assert.Contains("Image  Image  8x6", screens[12]);
+                Assert.Contains("Image  Image  4x4", screens[13]);
+                Assert.Contains("Image  Image  8x6", screens[14]);
 
                 string picture = Directory.GetFiles(System.IO.Path.GetDirectoryName(phone.FilePath("Whisky.xml")), "*.jpg", SearchOption.AllDirectories).Single();
                 using (var stored = SKBitmap.Decode(picture))
-                    Assert.Equal(4, stored.Width);
+                    Assert.Equal(8, stored.Width);
                 Assert.Contains("<Filename>Pictures/" + System.IO.Path.GetFileName(picture) + "</Filename>", phone.File("Whisky.xml"));
 
                 string screen = Phone.LastScreen(phone.Run("tap Whisky", "tap listbox[0]", "swipe pcCollection Images", "tap ImageList.listbox[0]", "press delete", "ok", "back"));

@@ -73,6 +73,16 @@ namespace Connoisseur.Tests
         }
 
         [Fact]
+        public void AnEditCopyAnnouncesItsAverageWhenAReviewIsAdded()
+        {
+            var copy = new ReviewsViewModel().CloneForEdit(new ReviewItem(Collections.Whisky));
+            var changed = new List<string>();
+            copy.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+            copy.Reviews.Add(new Review { Rating = 5 });
+            Assert.Contains("AverageRating", changed);
+        }
+
+        [Fact]
         public void MasksKeepOnlyTheirCharacters()
         {
             var box = new TextBox { Text = "4a2" };
