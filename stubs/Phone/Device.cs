@@ -228,6 +228,21 @@ namespace Microsoft.Phone
             return null;
         }
 
+        /// <summary>
+        /// Input reaches only what the phone shows: nothing collapsed (itself or an ancestor),
+        /// nothing in a closed pop-up or in a pivot item other than the selected one.
+        /// </summary>
+        private static void Shown(FrameworkElement element)
+        {
+            for (var e = element; e != null; e = e.ParentElement)
+            {
+                var popup = e as Popup;
+                var pivot = e.ParentElement as Pivot;
+                if (e.Visibility == Visibility.Collapsed || (popup != null && !popup.IsOpen) || (pivot != null && !object.ReferenceEquals(pivot.SelectedItem, e)))
+                    throw new InvalidOperationException((string.IsNullOrEmpty(element.Name) ? element.GetType().Name : element.Name) + " is not shown");
+            }
+        }
+
         private static void Raise(FrameworkElement element, GestureEventArgs e)
         {
             e.OriginalSource = element;
@@ -245,6 +260,7 @@ namespace Microsoft.Phone
         /// </summary>
         public static void Tap(FrameworkElement element)
         {
+            Shown(element);
             for (var e = element; e != null && e.ParentElement != null; e = e.ParentElement)
             {
                 var list = e.ParentElement as ListBox;
@@ -286,6 +302,7 @@ namespace Microsoft.Phone
             var box = TextBoxOf(element);
             if (box == null)
                 throw new ArgumentException("No text box at " + element.Name);
+            Shown(box);
             if (box.IsReadOnly)
                 throw new InvalidOperationException(box.Name + " is read-only");
             box.Focus();
@@ -297,7 +314,8 @@ namespace Microsoft.Phone
 
         public static void Key(FrameworkElement element, Key key)
         {
-            UIElement target = (UIElement)TextBoxOf(element) ?? element;
+            FrameworkElement target = (FrameworkElement)TextBoxOf(element) ?? element;
+            Shown(target);
             target.RaiseKey(true, key);
             target.RaiseKey(false, key);
             Pump();
@@ -325,6 +343,7 @@ namespace Microsoft.Phone
         /// </summary>
         public static void Menu(FrameworkElement element, string header)
         {
+            Shown(element);
             for (var e = element; e != null; e = e.ParentElement)
             {
                 var menu = ContextMenuService.GetContextMenu(e);
@@ -347,6 +366,7 @@ namespace Microsoft.Phone
         /// </summary>
         public static void Flick(FrameworkElement element, Orientation direction, double velocity)
         {
+            Shown(element);
             var selector = element as LoopingSelector;
             if (selector != null)
             {
@@ -367,6 +387,7 @@ namespace Microsoft.Phone
 
         public static void Drag(FrameworkElement element, double horizontalChange)
         {
+            Shown(element);
             Raise(element, new DragStartedGestureEventArgs());
             Raise(element, new DragDeltaGestureEventArgs { HorizontalChange = horizontalChange });
             Raise(element, new DragCompletedGestureEventArgs());
@@ -378,6 +399,7 @@ namespace Microsoft.Phone
         /// </summary>
         public static void Swipe(Pivot pivot, string item)
         {
+            Shown(pivot);
             var target = pivot.Items.OfType<PivotItem>().FirstOrDefault(p => p.Name == item || object.Equals(p.Header, item));
             if (target == null)
                 throw new ArgumentException("No pivot item " + item);

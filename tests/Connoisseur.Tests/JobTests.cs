@@ -29,9 +29,11 @@ namespace Connoisseur.Tests
                 Assert.Contains("[app bar] config; coaster;", screen);
 
                 phone.Write("AppConfig.xml", "<Settings><ItemSettings><ItemSetting><ItemName>Beer</ItemName><Hidden>true</Hidden></ItemSetting></ItemSettings></Settings>");
-                screen = phone.Run();
+                phone.AllowErrors = true;
+                screen = phone.Run("tap Beer");
                 Assert.DoesNotContain("\"Beer\"", screen);
                 Assert.Contains("\"Wine\"", screen);
+                Assert.Contains("> tap Beer\n[error] Beer is not shown\n== MainPage", screen);
             }
         }
     
@@ -264,7 +266,8 @@ namespace Connoisseur.Tests
                 Assert.Contains("<DateTimeFormat>yyyy.MM.dd</DateTimeFormat>", settings);
                 Assert.Contains("<Units>inch</Units>", settings);
 
-                string screen = Phone.LastScreen(phone.Run("press config", "tap DateTimeFormat.ListBox[0]", "tap Unit.ListBox[0]", "press cancel", "press config", "swipe pcCollection units"));
+                string screen = Phone.LastScreen(phone.Run(
+                    "press config", "swipe pcCollection date", "tap DateTimeFormat.ListBox[0]", "swipe pcCollection units", "tap Unit.ListBox[0]", "press cancel", "press config", "swipe pcCollection units"));
                 Assert.Contains("Unit.ListBox[1]  TextBlock  \"inch\" (selected)", screen);
                 Assert.Equal(settings, phone.File("AppConfig.xml"));
 
@@ -374,10 +377,12 @@ namespace Connoisseur.Tests
         [Fact]
         public void J15_About()
         {
-            using (var phone = new Phone())
+            using (var phone = new Phone { AllowErrors = true })
             {
-                string output = phone.Run("press config", "swipe pcCollection about", "tap image2");
-                Assert.Contains("[browser] http://blog.example/", output);
+                string[] screens = phone.Run("press config", "tap image2", "swipe pcCollection about", "tap image2").Split("\n> ");
+                Assert.Contains("[error] image2 is not shown", screens[2]);
+                Assert.DoesNotContain("[browser]", screens[2]);
+                Assert.Contains("[browser] http://blog.example/", screens[4]);
             }
         }
     }
