@@ -137,7 +137,6 @@ namespace PRIVATO.Connoisseur
             else
             {
                 App.ViewModel.SelectedPicture = null;
-                this.Image.Source = null;
                 this.deleteMenu.IsEnabled = false;
 
             }

@@ -159,14 +159,17 @@ namespace System.Windows.Data
 
         /// <summary>
         /// A value set on the target from outside the binding goes to the source of a TwoWay
-        /// binding and ends any other binding.
+        /// binding when it changed, and ends any other binding even when it is equal.
         /// </summary>
-        internal void WriteBack()
+        internal void WriteBack(bool changed)
         {
             if (this.updatingTarget)
                 return;
             if (this.ParentBinding.Mode == BindingMode.TwoWay)
-                this.UpdateSource();
+            {
+                if (changed)
+                    this.UpdateSource();
+            }
             else
             {
                 this.Detach();

@@ -114,15 +114,17 @@ namespace System.Windows
         {
             object old = this.GetValue(dp);
             this.values[dp] = value;
-            if (object.Equals(old, value))
-                return;
-            var args = new DependencyPropertyChangedEventArgs(dp, old, value);
-            if (dp.Metadata.PropertyChangedCallback != null)
-                dp.Metadata.PropertyChangedCallback(this, args);
-            this.OnPropertyChanged(args);
+            bool changed = !object.Equals(old, value);
+            if (changed)
+            {
+                var args = new DependencyPropertyChangedEventArgs(dp, old, value);
+                if (dp.Metadata.PropertyChangedCallback != null)
+                    dp.Metadata.PropertyChangedCallback(this, args);
+                this.OnPropertyChanged(args);
+            }
             BindingExpression expression;
             if (this.Bindings.TryGetValue(dp, out expression))
-                expression.WriteBack();
+                expression.WriteBack(changed);
         }
 
         internal virtual void OnPropertyChanged(DependencyPropertyChangedEventArgs e) { }

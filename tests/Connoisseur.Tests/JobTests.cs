@@ -248,10 +248,15 @@ namespace Connoisseur.Tests
                     Assert.Equal(8, stored.Width);
                 Assert.Contains("<Filename>Pictures/" + System.IO.Path.GetFileName(picture) + "</Filename>", phone.File("Whisky.xml"));
 
-                string screen = Phone.LastScreen(phone.Run("tap Whisky", "tap listbox[0]", "swipe pcCollection Images", "tap ImageList.listbox[0]", "press delete", "ok", "back"));
-                Assert.Contains("ImageList.NoImgText  TextBlock  \"no image\"", screen);
+                screens = phone.Run(
+                    "tap Whisky", "tap listbox[0]", "swipe pcCollection Images", "tap ImageList.listbox[0]", "press delete", "ok",
+                    "press add", Photo(3, 5), "press add", Photo(5, 3), "flick LayoutRoot left").Split("\n> ");
+                Assert.Contains("\nNoImgText  TextBlock  \"no image\"", screens[5]);
                 Assert.False(File.Exists(picture));
-                Assert.Contains("<Pictures />", phone.File("Whisky.xml"));
+                Assert.Contains("Image  Image  3x5", screens[6]);
+                Assert.Contains("Image  Image  5x3", screens[7]);
+                Assert.Contains("Image  Image  3x5", screens[8]);
+                Assert.Equal(3, phone.File("Whisky.xml").Split("<Filename>").Length);
             }
         }
     
