@@ -497,7 +497,8 @@ namespace Microsoft.Phone
 
         /// <summary>
         /// The phone's dispatcher: posted work runs on the phone's thread when the phone pumps;
-        /// background work that is still running keeps the pump waiting.
+        /// background work that is still running keeps the pump waiting, and it returns only when none
+        /// runs and nothing is queued.
         /// </summary>
         private class Dispatcher : SynchronizationContext
         {
@@ -551,7 +552,7 @@ namespace Microsoft.Phone
                     }
                     else if (Volatile.Read(ref this.running) > 0)
                         this.signal.WaitOne(50);
-                    else
+                    else if (this.queue.IsEmpty)
                         return;
                 }
                 error(new TimeoutException("The phone's work did not finish"));
