@@ -178,6 +178,19 @@ namespace PRIVATO.Connoisseur
             SaveCoaster();
         }
 
+        /// <summary>
+        /// Going back closes the page, and a closed page leaves the static App events.
+        /// </summary>
+        protected override void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e)
+        {
+            if (e.NavigationMode.Equals(System.Windows.Navigation.NavigationMode.Back))
+            {
+                App.LoopSelectionChanged -= new EventHandler<IntValueEventArg>(App_LoopSelectionChanged);
+                App.Deactivated -= new EventHandler(App_Deactivated);
+            }
+            base.OnNavigatedFrom(e);
+        }
+
         private void GestureListener_Tap(object sender, Microsoft.Phone.Controls.GestureEventArgs e)
         {
             // The OK image and its border are both accepted as the tap target.

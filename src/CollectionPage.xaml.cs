@@ -26,7 +26,10 @@ namespace PRIVATO.Connoisseur
             {
                 // Without a chosen collection there is nothing to show on this page.
                 if (global::Connoisseur.App.ViewModel.Collection.Equals(Collections.None))
+                {
                     NavigationService.GoBack();
+                    return;
+                }
 
                 PageTitle.Text = global::Connoisseur.App.ViewModel.Collection.ToString();
                 // The logo file is the collection name lower-cased plus "2.png". For example, a

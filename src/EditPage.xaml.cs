@@ -23,6 +23,11 @@ namespace PRIVATO.Connoisseur
         ApplicationBar applicationBar = new ApplicationBar();
         ApplicationBar reviewapplicationBar = new ApplicationBar();
         ApplicationBar imageapplicationBar = new ApplicationBar();
+        /// <summary>
+        /// Hooked once in the constructor, so the chooser's result reaches the page again when the
+        /// app comes back.
+        /// </summary>
+        PhotoChooserTask photoTask = new PhotoChooserTask { ShowCamera = true };
 
         /// <summary>
         /// The handlers hook static App events and the shared view model, so this page reacts to
@@ -36,6 +41,7 @@ namespace PRIVATO.Connoisseur
             global::Connoisseur.App.ListSelectionChanged += App_ListSelectionChanged;
             global::Connoisseur.App.ViewModel.EditReviewItem.PropertyChanged += EditReviewItem_PropertyChanged;
             global::Connoisseur.App.ViewModel.PropertyChanged += ViewModel_PropertyChanged;
+            photoTask.Completed += photoTask_Completed;
         }
 
         /// <summary>
@@ -154,8 +160,6 @@ namespace PRIVATO.Connoisseur
 
         void imageappbarAdd_Click(object sender, EventArgs e)
         {
-            var photoTask = new PhotoChooserTask { ShowCamera = true };
-            photoTask.Completed += photoTask_Completed;
             photoTask.Show();
         }
         void photoTask_Completed(object sender, PhotoResult e)
@@ -167,6 +171,7 @@ namespace PRIVATO.Connoisseur
                 bitmap.SetSource(e.ChosenPhoto);
 
                 Picture image = new Picture(ImagePage.SaveImageLocal(bitmap));
+                e.ChosenPhoto.Close();
                 global::Connoisseur.App.ViewModel.SelectedReviewItem.Pictures.Add(image);
                 global::Connoisseur.App.ViewModel.Save();
             }
@@ -367,6 +372,23 @@ namespace PRIVATO.Connoisseur
                 // Any failure while preparing the page returns to the previous page.
                 NavigationService.GoBack();
             }
+        }
+
+        /// <summary>
+        /// Going back closes the page, and a closed page and its cigar view leave the static App
+        /// events and the shared view model.
+        /// </summary>
+        protected override void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e)
+        {
+            if (e.NavigationMode.Equals(System.Windows.Navigation.NavigationMode.Back))
+            {
+                global::Connoisseur.App.Deactivated -= App_Deactivated;
+                global::Connoisseur.App.ListSelectionChanged -= App_ListSelectionChanged;
+                global::Connoisseur.App.ViewModel.EditReviewItem.PropertyChanged -= EditReviewItem_PropertyChanged;
+                global::Connoisseur.App.ViewModel.PropertyChanged -= ViewModel_PropertyChanged;
+                Cigar.LeaveAppEvents();
+            }
+            base.OnNavigatedFrom(e);
         }
 
         #region Extra Buttons

@@ -23,6 +23,11 @@ namespace PRIVATO.Connoisseur
         int idx;
         ApplicationBarIconButton addButton;
         ApplicationBarMenuItem deleteMenu;
+        /// <summary>
+        /// Hooked once in the constructor, so the chooser's result reaches the page again when the
+        /// app comes back.
+        /// </summary>
+        PhotoChooserTask photoTask = new PhotoChooserTask();
         
         public ImagePage()
         {
@@ -53,6 +58,10 @@ namespace PRIVATO.Connoisseur
             this.ApplicationBar.Buttons.Add(addButton);
             this.ApplicationBar.MenuItems.Add(deleteMenu);
 
+            // Lets the user take a new photo as well as pick an existing one.
+            photoTask.ShowCamera = true;
+            photoTask.Completed += new EventHandler<PhotoResult>(photoTask_Completed);
+
 
 
             return;
@@ -60,7 +69,8 @@ namespace PRIVATO.Connoisseur
 
         private void deleteMenu_Click(object sender, EventArgs e)
         {
-            if (System.Windows.MessageBox.Show("Delete image", "Delete image?", MessageBoxButton.OKCancel).Equals( MessageBoxResult.OK))
+            // With no picture shown (idx -1) there is nothing to delete.
+            if (idx >= 0 && System.Windows.MessageBox.Show("Delete image", "Delete image?", MessageBoxButton.OKCancel).Equals( MessageBoxResult.OK))
 	    {
 		// The file is removed before the list entry, and a missing file is skipped so the entry
 		// can still go. This expects SelectedPicture to be Pictures[idx].
@@ -84,13 +94,13 @@ namespace PRIVATO.Connoisseur
         {
             base.OnNavigatedTo(e);
 
-            // IndexOf returns -1 when SelectedPicture is not in the list.
-            idx = App.ViewModel.SelectedReviewItem.Pictures.IndexOf(App.ViewModel.SelectedPicture);
             // Stays disabled unless a selected item with at least one picture is found.
             deleteMenu.IsEnabled = false;
 
             if (!object.Equals(App.ViewModel.SelectedReviewItem, null))
             {
+                // IndexOf returns -1 when SelectedPicture is not in the list.
+                idx = App.ViewModel.SelectedReviewItem.Pictures.IndexOf(App.ViewModel.SelectedPicture);
                 var exists = (App.ViewModel.SelectedReviewItem.Pictures.Count > 0);
                 NoImage.Visibility = (exists == false ? Visibility.Visible : Visibility.Collapsed);
                 NoImgText.Visibility = (exists == false ? Visibility.Visible : Visibility.Collapsed);
@@ -147,10 +157,6 @@ namespace PRIVATO.Connoisseur
 
         private void Add_Click(object sender, EventArgs e)
         {
-            PhotoChooserTask photoTask = new PhotoChooserTask();
-            // Lets the user take a new photo as well as pick an existing one.
-            photoTask.ShowCamera = true;
-            photoTask.Completed += new EventHandler<PhotoResult>(photoTask_Completed);
             photoTask.Show();
         }
 
@@ -163,6 +169,7 @@ namespace PRIVATO.Connoisseur
                 // binding to SelectedPicture.
                 bitmap.SetSource(e.ChosenPhoto);
                 var filepath = SaveImageLocal(bitmap);
+                e.ChosenPhoto.Close();
                 var pic = new Picture(filepath);
                 App.ViewModel.SelectedPicture = pic;
                 App.ViewModel.SelectedReviewItem.Pictures.Add(pic);

@@ -57,7 +57,7 @@ namespace PRIVATO.Connoisseur
             }
             catch (Exception)
             {
-                MessageBox.Show(string.Format("Date/time format: {0} is not valid.", DateTimeFormat.ListBox.SelectedItem.ToString()));
+                MessageBox.Show(string.Format("Date/time format: {0} is not valid.", DateTimeFormat.ListBox.SelectedItem));
                 ret = false;
             }
 

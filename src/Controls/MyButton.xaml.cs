@@ -50,7 +50,7 @@ namespace PRIVATO.Connoisseur.Controls
         {
             if (this.IsEnabled)
             {
-                this.textBlock1.Foreground = base.Resources["PhoneForegroundBrush"] as SolidColorBrush;
+                this.textBlock1.Foreground = Application.Current.Resources["PhoneForegroundBrush"] as SolidColorBrush;
                 this.image1.Opacity = 1.0;
             }
             else

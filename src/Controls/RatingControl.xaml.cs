@@ -98,16 +98,19 @@ namespace PRIVATO.Connoisseur.Controls
 
 
         const int DragMultiplicator = 40;
+        private int dragStartRating;
+        private double dragChange;
         private void GestureListener_DragDelta(object sender, DragDeltaGestureEventArgs e)
         {
             if (isEditable)
             {
-                // Each 40 pixels of horizontal movement in one delta event is one star.
+                // Each 40 pixels of horizontal movement since the drag started is one star.
                 // Convert.ToInt32 rounds halves to even: 60 px gives 1.5 and becomes 2, while 20
                 // px gives 0.5 and becomes 0.
-                var value = e.HorizontalChange / DragMultiplicator;
+                this.dragChange += e.HorizontalChange;
+                var value = this.dragChange / DragMultiplicator;
 
-                var preRating = this.Rating + Convert.ToInt32(value);
+                var preRating = this.dragStartRating + Convert.ToInt32(value);
                 // The result is clamped to 0–5 so dragging past either end cannot go out of range.
                 if (preRating > 5)
                     preRating = 5;
@@ -121,7 +124,8 @@ namespace PRIVATO.Connoisseur.Controls
 
         private void GestureListener_DragStarted(object sender, DragStartedGestureEventArgs e)
         {
-
+            this.dragStartRating = this.Rating;
+            this.dragChange = 0;
         }
 
         private void GestureListener_DragCompleted(object sender, DragCompletedGestureEventArgs e)

@@ -9,8 +9,8 @@ namespace PRIVATO.Connoisseur.Data
     using global::Connoisseur;
 
     /// <summary>
-    /// Image file name plus a decoded image that is loaded on first read of Image and cached from
-    /// then on.
+    /// Image file name plus a decoded image that is loaded on first read of Image and cached until
+    /// Filename changes.
     /// </summary>
     public class Picture : INotifyPropertyChanged
     {
@@ -32,6 +32,7 @@ namespace PRIVATO.Connoisseur.Data
             set
             {
                 this.filename = value;
+                this.source = null;
                 this.OnPropertyChanged("Filename");
                 this.OnPropertyChanged("Image");
             }

@@ -398,6 +398,13 @@ namespace System.Windows.Controls
         internal override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             base.OnPropertyChanged(e);
+            if (e.Property == SelectedItemProperty && e.NewValue != null && !this.ShownItems.Contains(e.NewValue))
+            {
+                // The phone's list selects only one of its items: any other value keeps the old
+                // selection.
+                this.RestoreValue(SelectedItemProperty, e.OldValue);
+                return;
+            }
             if (e.Property == SelectedItemProperty && this.SelectionChanged != null)
             {
                 var removed = e.OldValue == null ? new object[0] : new[] { e.OldValue };

@@ -385,11 +385,19 @@ namespace Microsoft.Phone
             Pump();
         }
 
+        /// <summary>
+        /// A drag as the phone reports it: one DragDelta per touch frame, a few pixels each.
+        /// </summary>
         public static void Drag(FrameworkElement element, double horizontalChange)
         {
             Shown(element);
             Raise(element, new DragStartedGestureEventArgs());
-            Raise(element, new DragDeltaGestureEventArgs { HorizontalChange = horizontalChange });
+            for (double left = horizontalChange; left != 0; )
+            {
+                double step = Math.Abs(left) > 8 ? Math.Sign(left) * 8 : left;
+                Raise(element, new DragDeltaGestureEventArgs { HorizontalChange = step });
+                left -= step;
+            }
             Raise(element, new DragCompletedGestureEventArgs());
             Pump();
         }

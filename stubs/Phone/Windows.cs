@@ -129,6 +129,14 @@ namespace System.Windows
 
         internal virtual void OnPropertyChanged(DependencyPropertyChangedEventArgs e) { }
 
+        /// <summary>
+        /// Puts back a value that the element did not take, with no callback or binding.
+        /// </summary>
+        internal void RestoreValue(DependencyProperty dp, object value)
+        {
+            this.values[dp] = value;
+        }
+
         public BindingExpression GetBindingExpression(DependencyProperty dp)
         {
             BindingExpression expression;

@@ -249,13 +249,14 @@ namespace Connoisseur.Tests
                 Assert.Contains("<Filename>Pictures/" + System.IO.Path.GetFileName(picture) + "</Filename>", phone.File("Whisky.xml"));
 
                 screens = phone.Run(
-                    "tap Whisky", "tap listbox[0]", "swipe pcCollection Images", "tap ImageList.listbox[0]", "press delete", "ok",
+                    "tap Whisky", "tap listbox[0]", "swipe pcCollection Images", "tap ImageList", "press delete", "back", "tap ImageList.listbox[0]", "press delete", "ok",
                     "press add", Photo(3, 5), "press add", Photo(5, 3), "flick LayoutRoot left").Split("\n> ");
-                Assert.Contains("\nNoImgText  TextBlock  \"no image\"", screens[5]);
+                Assert.DoesNotContain("[message]", screens[5]);
+                Assert.Contains("\nNoImgText  TextBlock  \"no image\"", screens[8]);
                 Assert.False(File.Exists(picture));
-                Assert.Contains("Image  Image  3x5", screens[6]);
-                Assert.Contains("Image  Image  5x3", screens[7]);
-                Assert.Contains("Image  Image  3x5", screens[8]);
+                Assert.Contains("Image  Image  3x5", screens[9]);
+                Assert.Contains("Image  Image  5x3", screens[10]);
+                Assert.Contains("Image  Image  3x5", screens[11]);
                 Assert.Equal(3, phone.File("Whisky.xml").Split("<Filename>").Length);
             }
         }
@@ -282,6 +283,11 @@ namespace Connoisseur.Tests
                 Assert.Contains("Cigar.tbRingGauge  TextBlock  \"Ring gauge (inch)\"", screen);
                 Assert.Contains("<Length>10</Length>", phone.File("Cigar.xml"));
                 Assert.Contains("<RingGauge>2.54</RingGauge>", phone.File("Cigar.xml"));
+
+                phone.Write("AppConfig.xml", settings.Replace("yyyy.MM.dd", "yyyy-MM-dd"));
+                screen = phone.Run("press config", "press ok", "ok");
+                Assert.Contains("Date/time format:  is not valid.", screen);
+                Assert.StartsWith("== MainPageConfig", Phone.LastScreen(screen));
             }
         }
 

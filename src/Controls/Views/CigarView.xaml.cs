@@ -90,6 +90,15 @@ namespace PRIVATO.Connoisseur.Controls.Views
         }
 
         /// <summary>
+        /// Leaves the static App events once the page that holds this view is closed.
+        /// </summary>
+        public void LeaveAppEvents()
+        {
+            global::Connoisseur.App.WrapperSelected -= new System.EventHandler<StringValueEventArg>(App_WrapperSelected);
+            global::Connoisseur.App.ListSelectionChanged -= new System.EventHandler<StringValueEventArg>(App_ListSelectionChanged);
+        }
+
+        /// <summary>
         /// Acts only when the selection came from this view's Format picker, matched by the Name
         /// sent as OriginalSource.
         /// </summary>
