@@ -28,7 +28,7 @@ namespace PRIVATO.Connoisseur
         /// Fields shared by every item. They are listed first for selection and used as binding
         /// paths without a prefix.
         /// </summary>
-        public List<string> ItemBingings = new List<string>() { "Id", "Name", "Origin", "Category", "Subcategory", "Manufacturer", "InStock", "Note" };
+        public List<string> ItemBindings = new List<string>() { "Id", "Name", "Origin", "Category", "Subcategory", "Manufacturer", "InStock", "Note" };
 
         public ItemConfig()
         {
@@ -52,7 +52,7 @@ namespace PRIVATO.Connoisseur
             // A new collection every time, which SelectionPage picks up on navigation. It holds
             // the shared fields first, then those of the current category.
             App.SelectionList = new ObservableCollection<string>();
-            foreach (string item in this.ItemBingings )
+            foreach (string item in this.ItemBindings )
             {
                 App.SelectionList.Add(item);
             }
@@ -111,7 +111,7 @@ namespace PRIVATO.Connoisseur
         private void AppBar_OK(object sender, EventArgs e)
         {
             // Adds the setting only when none with this item name is present yet.
-            if (!App.Settings.ItemSettings.Conains(App.ViewModel.SelectedItemSetting.ItemName))
+            if (!App.Settings.ItemSettings.Contains(App.ViewModel.SelectedItemSetting.ItemName))
             {
                 App.Settings.ItemSettings.Add(App.ViewModel.SelectedItemSetting);    
             }
@@ -154,7 +154,7 @@ namespace PRIVATO.Connoisseur
         /// </summary>
         private string GetBindingName(string name, string defaultval)
         {
-            if(ItemBingings.Contains(name))
+            if(ItemBindings.Contains(name))
             {
                 return name;
             }

@@ -61,7 +61,7 @@ namespace Connoisseur
         /// <summary>
         /// Same rules as ToInt, for decimal. Convert.ToDecimal parses with the current culture.
         /// </summary>
-        public static decimal ToDeciaml(string str)
+        public static decimal ToDecimal(string str)
         {
             if (string.IsNullOrEmpty(str))
                 return 0M;

@@ -123,8 +123,8 @@ namespace PRIVATO.Connoisseur.Controls
         /// </summary>
         private static void IsEditableChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            (d as SmallItemView).ChangeCagegory.Visibility = (bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed;
-            (d as SmallItemView).ChangeSubCagegory.Visibility = (bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed;
+            (d as SmallItemView).ChangeCategory.Visibility = (bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed;
+            (d as SmallItemView).ChangeSubCategory.Visibility = (bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed;
             (d as SmallItemView).ChangeInStock.Visibility = (bool)e.NewValue ? Visibility.Visible : Visibility.Collapsed;
         }
 
@@ -142,13 +142,13 @@ namespace PRIVATO.Connoisseur.Controls
             string resultKind = string.Empty;
             string name = string.Empty;
 
-            if (e.OriginalSource.Equals(btCategory) || e.OriginalSource.Equals(ChangeCagegory))
+            if (e.OriginalSource.Equals(btCategory) || e.OriginalSource.Equals(ChangeCategory))
             {
                 resultKind = "Category";
                 name = btCategory.Text;
             }
             else
-                if (e.OriginalSource.Equals(btSubCategory) || e.OriginalSource.Equals(ChangeSubCagegory))
+                if (e.OriginalSource.Equals(btSubCategory) || e.OriginalSource.Equals(ChangeSubCategory))
                 {
                     resultKind = "SubCategory";
                     name = btSubCategory.Text;

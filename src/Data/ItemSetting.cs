@@ -125,7 +125,7 @@ namespace PRIVATO.Connoisseur.Data
         /// True when at least one entry has this ItemName. Duplicates are not blocked, and Get
         /// returns the first match or null.
         /// </summary>
-        public bool Conains(Collections name)
+        public bool Contains(Collections name)
         {
             return (from item in this where item.ItemName.Equals(name) select item).Count() > 0;
         }
@@ -138,7 +138,7 @@ namespace PRIVATO.Connoisseur.Data
         /// <summary>
         /// Matches on ItemName.ToString(), ignoring case under the current culture.
         /// </summary>
-        public bool Conains(string name)
+        public bool Contains(string name)
         {
             return (from item in this where item.ItemName.ToString().Equals(name, System.StringComparison.CurrentCultureIgnoreCase) select item).Count() > 0;
         }

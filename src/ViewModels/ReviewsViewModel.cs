@@ -27,7 +27,7 @@ namespace PRIVATO.Connoisseur.ViewModels
         private bool addReview;
         private bool loaded;
         private bool loaderReady = true;
-        private bool picturesLaoded;
+        private bool picturesLoaded;
 
         private Collections collection;
         private Picture selectedPicture = new Picture();
@@ -135,10 +135,10 @@ namespace PRIVATO.Connoisseur.ViewModels
 
         public bool PicturesLoaded
         {
-            get { return this.picturesLaoded; }
+            get { return this.picturesLoaded; }
             set
             {
-                this.picturesLaoded = value;
+                this.picturesLoaded = value;
                 NotifyPropertyChanged("PicturesLoaded");
             }
         }

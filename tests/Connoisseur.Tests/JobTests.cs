@@ -69,7 +69,7 @@ namespace Connoisseur.Tests
                     "tap Whisky", "press add", "type itemView.Name Lagavulin", "type itemView.InStock 3a",
                     "swipe pcCollection Addon", "type Whisky.Age 16y", "type Whisky.Vol 43.x0", "press save", "back",
                     "press add", "type itemView.Name Ghost", "press cancel", "back",
-                    "tap Beer", "press add", "type itemView.Name Pils", "swipe pcCollection Addon", "type Beer.Vol 4.8", "tap Beer.TopVermentde", "press save", "back", "back",
+                    "tap Beer", "press add", "type itemView.Name Pils", "swipe pcCollection Addon", "type Beer.Vol 4.8", "tap Beer.TopFermented", "press save", "back", "back",
                     "tap Other", "press add", "swipe pcCollection Addon");
                 Assert.Contains("listbox[0].btItemName  TextBlock  \"Lagavulin\"", output);
                 string whisky = phone.File("Whisky.xml");

@@ -45,7 +45,7 @@ namespace PRIVATO.Connoisseur.Controls.Views
             if (!Equals(itemView, null))
             {
                 itemView.Vol.IsReadOnly = !value;
-                itemView.TopVermentde.IsEnabled = value;
+                itemView.TopFermented.IsEnabled = value;
             }
         }
         
