@@ -179,12 +179,12 @@ namespace PRIVATO.Connoisseur
 
         public static string SaveImageLocal(BitmapImage image)
         {           
-            App.Store.CreateDirectory("Pictures");
+            App.Store.CreateDirectory(App.PICTUREROOT);
             WriteableBitmap wb = new WriteableBitmap(image);
             
             // A new GUID per file keeps names unique. The returned relative path is what Picture
             // stores.
-            var path = Path.Combine(@"Pictures",string.Format( "{0}.jpg", Guid.NewGuid()));            
+            var path = Path.Combine(App.PICTUREROOT,string.Format( "{0}.jpg", Guid.NewGuid()));            
             using (IsolatedStorageFileStream stream = App.Store.CreateFile(path))
             {
                 if (!object.Equals(stream, null))

@@ -149,7 +149,7 @@ namespace PRIVATO.Connoisseur.Controls.Views
             {
                 // Must be set before Navigate so SelectionPage shows these formats.
                 global::Connoisseur.App.SelectionList = this.formats;
-                ((Application.Current.RootVisual as Microsoft.Phone.Controls.PhoneApplicationFrame)).Navigate(new System.Uri(string.Format("/SelectionPage.xaml?{0}={1}", "OriginalSource", Format.Name), System.UriKind.Relative));
+                ((Application.Current.RootVisual as Microsoft.Phone.Controls.PhoneApplicationFrame)).Navigate(new System.Uri(string.Format("/SelectionPage.xaml?{0}={1}", SelectionPage.QueryString, Format.Name), System.UriKind.Relative));
             }
         }
 
