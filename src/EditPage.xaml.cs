@@ -93,7 +93,7 @@ namespace PRIVATO.Connoisseur
             // "light." variants, e.g. "/icons/light.appbar.edit.rest.png".
             var resource = (Visibility)Resources["PhoneLightThemeVisibility"];
             string theme = string.Empty;
-            if (((resource)).Equals(System.Windows.Visibility.Visible))
+            if (resource.Equals(System.Windows.Visibility.Visible))
             {
                 theme = "light.";
             }

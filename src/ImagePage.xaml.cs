@@ -61,10 +61,6 @@ namespace PRIVATO.Connoisseur
             // Lets the user take a new photo as well as pick an existing one.
             photoTask.ShowCamera = true;
             photoTask.Completed += new EventHandler<PhotoResult>(photoTask_Completed);
-
-
-
-            return;
         }
 
         private void deleteMenu_Click(object sender, EventArgs e)

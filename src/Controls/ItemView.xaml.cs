@@ -70,7 +70,7 @@ namespace PRIVATO.Connoisseur.Controls
             if (Application.Current.RootVisual is Microsoft.Phone.Controls.PhoneApplicationFrame)
             {
                 global::Connoisseur.App.SelectionList = global::Connoisseur.App.ViewModel.Items.Categories;
-                ((Application.Current.RootVisual as Microsoft.Phone.Controls.PhoneApplicationFrame)).Navigate(new System.Uri(string.Format("/SelectionPage.xaml?{0}={1}", SelectionPage.QueryString, Category.Name), System.UriKind.Relative));
+                (Application.Current.RootVisual as Microsoft.Phone.Controls.PhoneApplicationFrame).Navigate(new System.Uri(string.Format("/SelectionPage.xaml?{0}={1}", SelectionPage.QueryString, Category.Name), System.UriKind.Relative));
             }
         }
 
@@ -80,7 +80,7 @@ namespace PRIVATO.Connoisseur.Controls
             if (Application.Current.RootVisual is Microsoft.Phone.Controls.PhoneApplicationFrame)
             {
                 global::Connoisseur.App.SelectionList = global::Connoisseur.App.ViewModel.Items.Subcategories;
-                ((Application.Current.RootVisual as Microsoft.Phone.Controls.PhoneApplicationFrame)).Navigate(new System.Uri(string.Format("/SelectionPage.xaml?{0}={1}", SelectionPage.QueryString, SubCategory.Name), System.UriKind.Relative));
+                (Application.Current.RootVisual as Microsoft.Phone.Controls.PhoneApplicationFrame).Navigate(new System.Uri(string.Format("/SelectionPage.xaml?{0}={1}", SelectionPage.QueryString, SubCategory.Name), System.UriKind.Relative));
             }
         }
 

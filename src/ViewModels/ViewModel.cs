@@ -33,7 +33,7 @@ namespace PRIVATO.Connoisseur.Data
             {
                 // Reference comparison: the same instance raises no notification, while an equal
                 // but distinct instance does.
-                if (((object)value != (object)this.ReviewItemField))
+                if ((value != this.ReviewItemField))
                 {
                     this.ReviewItemField = value;
                     this.NotifyPropertyChanged("ReviewItem");

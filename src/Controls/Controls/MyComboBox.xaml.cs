@@ -93,7 +93,7 @@ namespace PRIVATO.Connoisseur.Controls.Controls
 
         private static void TextChange(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            ((d as MyComboBox).TextBox.Text) = (string)e.NewValue;
+            (d as MyComboBox).TextBox.Text = (string)e.NewValue;
         }
         #endregion  
 

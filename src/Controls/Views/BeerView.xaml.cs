@@ -33,10 +33,7 @@ namespace PRIVATO.Connoisseur.Controls.Views
         /// </summary>
         private static void IsEditableChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var itemView = (d as BeerView);
-            var value = (bool)e.NewValue;
-
-            EditMode(itemView, value);
+            EditMode(d as BeerView, (bool)e.NewValue);
         }
 
         private static void EditMode(BeerView itemView, bool value)

@@ -85,7 +85,7 @@ namespace PRIVATO.Connoisseur.Controls.Views
             }
             catch (System.Exception ex)
             {
-                var m = ex.ToString();
+                ex.ToString();
             }
         }
 
@@ -139,7 +139,7 @@ namespace PRIVATO.Connoisseur.Controls.Views
         {
             if (Application.Current.RootVisual is Microsoft.Phone.Controls.PhoneApplicationFrame)
             {
-                ((Application.Current.RootVisual as Microsoft.Phone.Controls.PhoneApplicationFrame)).Navigate(new System.Uri(@"/Connoisseur;component/Wrapper.xaml", System.UriKind.Relative));
+                (Application.Current.RootVisual as Microsoft.Phone.Controls.PhoneApplicationFrame).Navigate(new System.Uri(@"/Connoisseur;component/Wrapper.xaml", System.UriKind.Relative));
             }
         }
 
@@ -149,7 +149,7 @@ namespace PRIVATO.Connoisseur.Controls.Views
             {
                 // Must be set before Navigate so SelectionPage shows these formats.
                 global::Connoisseur.App.SelectionList = this.formats;
-                ((Application.Current.RootVisual as Microsoft.Phone.Controls.PhoneApplicationFrame)).Navigate(new System.Uri(string.Format("/SelectionPage.xaml?{0}={1}", SelectionPage.QueryString, Format.Name), System.UriKind.Relative));
+                (Application.Current.RootVisual as Microsoft.Phone.Controls.PhoneApplicationFrame).Navigate(new System.Uri(string.Format("/SelectionPage.xaml?{0}={1}", SelectionPage.QueryString, Format.Name), System.UriKind.Relative));
             }
         }
 
