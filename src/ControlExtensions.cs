@@ -24,10 +24,10 @@ namespace PRIVATO.Connoisseur
                                             .Where(c => c.IsEnabled && c.IsTabStop && c.TabIndex > index)
                                             .FirstOrDefault();
 
-                if ((nextControl != null))
+                if (nextControl != null)
                 {
                     // A MyComboBox takes focus on its inner TextBox.
-                    if ((nextControl is Controls.Controls.MyComboBox))
+                    if (nextControl is Controls.Controls.MyComboBox)
                     {
                         (nextControl as Controls.Controls.MyComboBox).TextBox.Focus();
                     }
